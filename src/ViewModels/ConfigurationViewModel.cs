@@ -113,6 +113,13 @@ public partial class ConfigurationViewModel : ObservableObject
         await Task.CompletedTask;
     }
 
+    private bool CanConfirm() => IsConnectionValid && SelectedTerminalId != null;
+
+    /// <summary>
+    /// Re-checks CanConfirm for a direct call that bypasses the command.
+    /// </summary>
+    private bool Validate() => CanConfirm();
+
     /// <summary>
     /// Any edit to host or port invalidates the earlier test, so the user must test again before
     /// confirming.

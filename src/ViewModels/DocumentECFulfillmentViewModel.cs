@@ -5,8 +5,6 @@ using Shared.Common.Entities;
 using Shared.Common.Filters;
 using Shared.Common.Interfaces;
 using Shared.DI.Infrastructure;
-using Shared.Events.Entities;
-using Shared.Events.Enums;
 using Shared.Events.Interfaces;
 
 namespace Shared.Client.ViewModels;

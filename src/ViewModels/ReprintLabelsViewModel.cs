@@ -3,7 +3,6 @@ using CommunityToolkit.Mvvm.ComponentModel;
 using CommunityToolkit.Mvvm.Input;
 using Shared.Client.Services;
 using Shared.Common.Entities;
-using Shared.Common.Extensions;
 using Shared.Common.Filters;
 using Shared.Common.Interfaces;
 using Shared.Common.Models;
@@ -102,6 +101,8 @@ public partial class ReprintLabelsViewModel : ObservableObject
             var selectedDocumentModel = SelectedHandlingUnit.Value.Key;
             await _documentPrintingService.PrintPalletLabels(selectedDocumentModel.Id!.Value, _printer, _reportFile, 1, null);
     }
+
+    private bool CanPrint() => SelectedHandlingUnit != null;
 
     /// <summary>
     /// Each change starts a refresh without cancelling earlier ones.

@@ -1,0 +1,5 @@
+using Shared.Events.Interfaces;
+
+namespace Shared.Events;
+
+public class EntityEventStore : IEntityEventStore;

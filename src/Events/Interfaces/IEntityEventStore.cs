@@ -1,0 +1,3 @@
+namespace Shared.Events.Interfaces;
+
+public interface IEntityEventStore;
