@@ -13,10 +13,7 @@ namespace Shared.Client;
 
 public static class ServiceCollectionExtensions
 {
-    /// <summary>
-    /// Registers the API client, the services over it and the printing services. The caller
-    /// registers its IReportManager and hands the provider to ServiceLocator.Initialize.
-    /// </summary>
+    // The caller registers its IReportManager and hands the provider to ServiceLocator.Initialize.
     public static IServiceCollection AddSharedClient(this IServiceCollection services, ApplicationType applicationType) =>
         services
             .AddSingleton<IApiClient, ApiClient>()

@@ -11,32 +11,25 @@ namespace Stubs;
 public static class ApiServer
 {
     /// <summary>
-    /// Serves the hub on 127.0.0.1 at the port given (0 takes a free one; app.Urls tells which).
+    /// Serves the hub at the port given (0 takes a free one, which app.Urls tells).
     /// </summary>
     public static async Task<WebApplication> StartAsync(int port, string dataFile)
     {
         var options = new JsonSerializerOptions(JsonSerializerOptions.Web) { Converters = { new NumberGuidConverter() } };
-        var data = JsonSerializer.Deserialize<ApiData>(File.ReadAllText(dataFile), options)!;
-
         var builder = WebApplication.CreateBuilder();
         builder.WebHost.UseUrls($"http://127.0.0.1:{port}");
         builder.Services.AddSignalR();
-        builder.Services.AddSingleton(data);
+        builder.Services.AddSingleton(JsonSerializer.Deserialize<ApiData>(File.ReadAllText(dataFile), options)!);
         var app = builder.Build();
         app.MapHub<ApiHub>("/hub");
         await app.StartAsync();
         return app;
     }
 
-    /// <summary>
-    /// dotnet run --project stubs [port] [data file]: port 5000 and data.json by default.
-    /// </summary>
-    public static async Task Main(string[] args)
-    {
-        var app = await StartAsync(args.Length > 0 ? int.Parse(args[0]) : 5000,
-            args.Length > 1 ? args[1] : Path.Combine(AppContext.BaseDirectory, "data.json"));
-        await app.WaitForShutdownAsync();
-    }
+    // dotnet run --project stubs [port] [data file]
+    public static async Task Main(string[] args) =>
+        await (await StartAsync(args.Length > 0 ? int.Parse(args[0]) : 5000,
+            args.Length > 1 ? args[1] : Path.Combine(AppContext.BaseDirectory, "data.json"))).WaitForShutdownAsync();
 }
 
 public record ApiData(
@@ -47,7 +40,7 @@ public record ApiData(
 public record StockRow(Guid ProductId, Guid LocationId, Guid? LotId, Guid? HandlingUnitId, Guid UomId, decimal Quantity, decimal Available);
 
 /// <summary>
-/// The data file writes ids as small numbers: 31 stands for 00000000-0000-0000-0000-000000000031.
+/// The data file writes ids as numbers: 31 stands for 00000000-0000-0000-0000-000000000031.
 /// </summary>
 public class NumberGuidConverter : JsonConverter<Guid>
 {
@@ -57,9 +50,6 @@ public class NumberGuidConverter : JsonConverter<Guid>
     public override void Write(Utf8JsonWriter writer, Guid value, JsonSerializerOptions options) => writer.WriteStringValue(value);
 }
 
-/// <summary>
-/// One method a hub proxy call, each answering from the data with the caller's filter applied.
-/// </summary>
 public class ApiHub : Hub
 {
     private readonly ApiData _data;
@@ -107,25 +97,19 @@ public class ApiHub : Hub
     public List<DocumentType> DocumentType_GetAll() => _data.DocumentTypes;
 
     public List<StockLevel> Inventory_GetStockLevels(InventoryFilter filter, bool includeLot, bool includeHandlingUnit) =>
-        _data.StockLevels
-            .Where(s => filter.LocationId == null || s.LocationId == filter.LocationId)
-            .Select(s => new StockLevel
-            {
-                Product = Find(_data.Products, s.ProductId)!,
-                Location = Find(_data.Locations, s.LocationId)!,
-                Lot = includeLot ? Find(_data.Lots, s.LotId) : null,
-                HandlingUnit = includeHandlingUnit ? Find(_data.HandlingUnits, s.HandlingUnitId) : null,
-                UOM = Find(_data.Uoms, s.UomId)!,
-                Quantity = s.Quantity,
-                Available = s.Available,
-            })
-            .ToList();
+        _data.StockLevels.Where(s => filter.LocationId == null || s.LocationId == filter.LocationId).Select(s => new StockLevel
+        {
+            Product = Find(_data.Products, s.ProductId)!,
+            Location = Find(_data.Locations, s.LocationId)!,
+            Lot = includeLot ? Find(_data.Lots, s.LotId) : null,
+            HandlingUnit = includeHandlingUnit ? Find(_data.HandlingUnits, s.HandlingUnitId) : null,
+            UOM = Find(_data.Uoms, s.UomId)!,
+            Quantity = s.Quantity,
+            Available = s.Available,
+        }).ToList();
 
     public ReportFile? ReportFile_FindById(string id, bool includeContent) =>
-        _data.ReportFiles
-            .Where(r => r.Id == id)
-            .Select(r => new ReportFile { Id = r.Id, Content = includeContent ? r.Content : null })
-            .FirstOrDefault();
+        _data.ReportFiles.Where(r => r.Id == id).Select(r => new ReportFile { Id = r.Id, Content = includeContent ? r.Content : null }).FirstOrDefault();
 
     private static bool InIds(Entity entity, List<Guid>? ids) => ids == null || ids.Contains(entity.Id!.Value);
 

@@ -1,3 +1,4 @@
+using System.Collections;
 using Reporting.Interfaces;
 using Shared.Common.Entities;
 using Shared.Common.Filters;
@@ -24,45 +25,34 @@ public class DocumentPrintingService
         _reportFileService = reportFileService;
     }
 
-    public async Task PrintDocument(Guid documentId, string printer, string reportId, int numCopies, bool printQrCode)
-    {
-        var (reportFile, document, data) = await LoadAsync(documentId, reportId);
-        data.Add("Options", new[] { new { PrintQrCode = printQrCode } });
-
-        await ServiceLocator.GetRequiredService<IReportManager>().Print(reportFile, printer, numCopies, data);
-    }
+    public Task PrintDocument(Guid documentId, string printer, string reportId, int numCopies, bool printQrCode) =>
+        Print(documentId, printer, reportId, numCopies, _ => ("Options", new[] { new { PrintQrCode = printQrCode } }));
 
     /// <summary>
-    /// Prints a label for each handling unit of the document, or only for those listed when
-    /// handlingUnitIds is given.
+    /// Prints the labels of every handling unit of the document, or of those listed.
     /// </summary>
-    public async Task PrintPalletLabels(Guid documentId, string printer, string reportId, int numCopies, List<Guid>? handlingUnitIds)
-    {
-        var (reportFile, document, data) = await LoadAsync(documentId, reportId);
-        var handlingUnits = new DocumentModel(document).HandlingUnits
-            .Where(h => handlingUnitIds == null || handlingUnitIds.Contains(h.Id!.Value));
-        data.Add("PalletLabels", handlingUnits.ToArray());
+    public Task PrintPalletLabels(Guid documentId, string printer, string reportId, int numCopies, List<Guid>? handlingUnitIds) =>
+        Print(documentId, printer, reportId, numCopies, document => ("PalletLabels", new DocumentModel(document).HandlingUnits
+            .Where(h => handlingUnitIds == null || handlingUnitIds.Contains(h.Id!.Value)).ToArray()));
 
-        await ServiceLocator.GetRequiredService<IReportManager>().Print(reportFile, printer, numCopies, data);
-    }
-
-    /// <summary>
-    /// Resolves the template first, so an unknown report id fails before anything else is fetched,
-    /// then the company and the document with its lines, products and handling units.
-    /// </summary>
-    private async Task<(ReportFile, Document, Dictionary<string, System.Collections.IEnumerable>)> LoadAsync(Guid documentId, string reportId)
+    private async Task Print(Guid documentId, string printer, string reportId, int numCopies, Func<Document, (string, IEnumerable)> source)
     {
+        // The template is resolved first, so an unknown report id fails before anything is fetched.
         var reportFile = await _reportFileService.FindByIdAsync(reportId, true) ??
                          throw new Exception($"Relatório {reportId} não encontrado");
+        var reportManager = ServiceLocator.GetRequiredService<IReportManager>();
         var company = await _companyService.GetAsync();
         var documents = await _documentService.GetAllAsync(null, new DocumentFilter { Ids = [documentId] }, DocumentUtil.DocumentIncludes);
         var document = documents.First();
+        var (key, items) = source(document);
 
-        var data = new Dictionary<string, System.Collections.IEnumerable>()
+        var data = new Dictionary<string, IEnumerable>()
         {
             { "Company", new [] { company } },
             { "Document", new [] { document } },
+            { key, items },
         };
-        return (reportFile, document, data);
+
+        await reportManager.Print(reportFile, printer, numCopies, data);
     }
 }

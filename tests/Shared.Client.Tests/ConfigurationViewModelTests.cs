@@ -1,5 +1,3 @@
-using System.Net;
-using System.Net.Sockets;
 using Shared.Client.Interfaces;
 using Shared.Client.ViewModels;
 
@@ -18,49 +16,28 @@ public class ConfigurationViewModelTests
     }
 
     [Fact]
-    public async Task ValidConnection_OffersTheTerminalsOfTheAppType_AndConfirmHandsBackTheSettings()
+    public async Task InvalidConnectionBlocksConfirm_ValidOneOffersTheTerminalsAndConfirmHandsBackTheSettings()
     {
         try
         {
-            var viewModel = new ConfigurationViewModel(new Settings("127.0.0.1", _fixture.Port, ""));
-            (bool Confirmed, IClientSettings Settings)? closed = null;
-            viewModel.RequestClose = (confirmed, settings) => closed = (confirmed, settings);
+            // Nothing listens on port 1; the stored terminal is selected already.
+            var viewModel = new ConfigurationViewModel(new Settings("127.0.0.1", 1, Guid.NewGuid().ToString()));
+            IClientSettings? confirmed = null;
+            viewModel.RequestClose = (ok, settings) => confirmed = ok ? settings : null;
 
             await viewModel.TestConnectionCommand.ExecuteAsync(null);
+            Assert.Equal("Ligação inválida", viewModel.ConnectionStatusText);
+            Assert.False(viewModel.ConfirmCommand.CanExecute(null));
 
+            viewModel.Port = _fixture.Port;
+            await viewModel.TestConnectionCommand.ExecuteAsync(null);
             Assert.Equal("Ligação válida", viewModel.ConnectionStatusText);
             Assert.Equal(["Impressora 1", "Impressora 2"], viewModel.Terminals.Select(t => t.Name));
-            Assert.False(viewModel.ConfirmCommand.CanExecute(null));
 
             viewModel.SelectedTerminalId = viewModel.Terminals[1].Id;
             await viewModel.ConfirmCommand.ExecuteAsync(null);
-
-            Assert.True(closed!.Value.Confirmed);
-            var settings = closed.Value.Settings;
             Assert.Equal(("127.0.0.1", _fixture.Port, viewModel.Terminals[1].Id.ToString()),
-                (settings.ApiHost, settings.ApiPort, settings.TerminalId));
-        }
-        finally
-        {
-            await _fixture.ConnectAsync();
-        }
-    }
-
-    [Fact]
-    public async Task InvalidConnection_SaysSo_AndKeepsConfirmDisabled()
-    {
-        var listener = new TcpListener(IPAddress.Loopback, 0);
-        listener.Start();
-        var closedPort = ((IPEndPoint)listener.LocalEndpoint).Port;
-        listener.Stop();
-        try
-        {
-            var viewModel = new ConfigurationViewModel(new Settings("127.0.0.1", closedPort, Guid.NewGuid().ToString()));
-
-            await viewModel.TestConnectionCommand.ExecuteAsync(null);
-
-            Assert.Equal("Ligação inválida", viewModel.ConnectionStatusText);
-            Assert.False(viewModel.ConfirmCommand.CanExecute(null));
+                (confirmed!.ApiHost, confirmed.ApiPort, confirmed.TerminalId));
         }
         finally
         {

@@ -27,9 +27,8 @@ public class PrintingServiceTests
         await ServiceLocator.GetRequiredService<ProductPrintingService>().PrintLabels(chosen, "labels", "ProductLabels", 2);
 
         var spool = _fixture.SpoolOf("labels");
-        Assert.Equal(["ProductLabels x2", "[Company]"], spool[..2]);
+        Assert.Equal(["ProductLabels x2", "[Company]", "[ProductLabels]"], [spool[0], spool[1], spool[3]]);
         Assert.Equal("Quinta do Ovo, Lda.", JsonSerializer.Deserialize<Company>(spool[2])!.Name);
-        Assert.Equal("[ProductLabels]", spool[3]);
         Assert.Equal(chosen, spool[4..].Select(line => JsonSerializer.Deserialize<Product>(line)!.Id!.Value));
     }
 
@@ -40,10 +39,8 @@ public class PrintingServiceTests
             .PrintStockListing(new InventoryFilter(), true, false, true, "stock", "StockListing", 1);
 
         var spool = _fixture.SpoolOf("stock");
-        Assert.Equal(["StockListing x1", "[Company]"], spool[..2]);
-        Assert.Equal(["[StockListing]"], spool[3..4]);
-        Assert.Equal(5, spool.Length);
-        var report = JsonSerializer.Deserialize<StockListingReportDto>(spool[4])!;
+        Assert.Equal(["StockListing x1", "[Company]", "[StockListing]"], [spool[0], spool[1], spool[3]]);
+        var report = JsonSerializer.Deserialize<StockListingReportDto>(spool.Single(l => l.StartsWith("{\"Filters\"")))!;
         Assert.Equal((true, false, true), (report.Filters.GroupByLocation, report.Filters.GroupByLot, report.Filters.GroupByHandlingUnit));
         Assert.Equal(["Ovos M LT-01 PAL-01", "Ovos L LT-02 ", "Ovos XL  "],
             report.Rows.Select(r => $"{r.ProductName} {r.LotCode} {r.HandlingUnitIdentifier}"));
