@@ -27,6 +27,9 @@ public partial class DocumentECFulfillmentViewModel : ObservableObject
     public event Action<bool, Document?>? RequestClose;
     
     public ObservableCollection<Document> Documents { get; } = new();
+
+    [ObservableProperty]
+    private Document? _selectedDocument;
     
     public DocumentECFulfillmentViewModel()
     {
@@ -96,6 +99,7 @@ public partial class DocumentECFulfillmentViewModel : ObservableObject
     [RelayCommand(CanExecute = nameof(CanConfirm))]
     public async Task Confirm()
     {
+        RequestClose?.Invoke(true, SelectedDocument);
         await Task.CompletedTask;
     }
     

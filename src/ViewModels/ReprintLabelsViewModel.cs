@@ -56,9 +56,6 @@ public partial class ReprintLabelsViewModel : ObservableObject
 
     public async Task RefreshHandlingUnits()
     {
-        // Cleared before the await and filled after it, with no UI thread helper; overlapping
-        // refreshes can both append and show duplicates.
-        HandlingUnits.Clear();
         List<KeyValuePair<DocumentModel, HandlingUnit>> handlingUnitPairs = [];
 
         // Warehouse, its Id and the document type Id must be non-null; otherwise the
@@ -84,6 +81,10 @@ public partial class ReprintLabelsViewModel : ObservableObject
         // Sorted by the document's barcode, not the unit's, descending; units of one document stay
         // adjacent, e.g. barcodes B then A.
         handlingUnitPairs = [.. handlingUnitPairs.OrderByDescending(x => x.Key.Barcode)];
+
+        // Cleared after the await, right before refilling, so a refresh that overlaps another
+        // replaces the list instead of appending to it.
+        HandlingUnits.Clear();
         foreach (var handlingUnitPair in handlingUnitPairs)
             HandlingUnits.Add(handlingUnitPair);
     }
