@@ -35,6 +35,7 @@ public partial class ReprintDocumentViewModel : ObservableObject
     private readonly DocumentType _documentType;
     private readonly string _printer;
     private readonly string _reportFile;
+    private int _refreshCount;
 
     public ReprintDocumentViewModel(
         DocumentType documentType,
@@ -67,6 +68,7 @@ public partial class ReprintDocumentViewModel : ObservableObject
 
     public async Task RefreshDocuments()
     {
+            var refresh = ++_refreshCount;
             // Warehouse, its Id and the document type Id must be non-null; otherwise the
             // null-forgiving accesses throw here.
             var filter = new DocumentFilter
@@ -79,9 +81,10 @@ public partial class ReprintDocumentViewModel : ObservableObject
             var documents = await _documentService.GetAllAsync(null, filter);
 
             // The fetch may resume off the UI thread, so the bound collection is only changed
-            // through the UI thread helper.
+            // through the UI thread helper, and only by the latest refresh.
             await _uiThreadHelper.RunOnUIThreadAsync(async () =>
             {
+            if (refresh != _refreshCount) return;
             Documents.Clear();
             foreach (var d in documents)
                 Documents.Add(d);
@@ -112,9 +115,16 @@ public partial class ReprintDocumentViewModel : ObservableObject
     private bool CanPrint() => SelectedDocument != null;
 
     /// <summary>
-    /// Each change starts a refresh without cancelling earlier ones, so quick changes can finish
-    /// out of order.
+    /// Each change starts a refresh that replaces earlier ones, whichever finishes last. A failed
+    /// one's exception must not escape these async void handlers.
     /// </summary>
-    async partial void OnSelectedWarehouseChanged(Location? oldValue, Location? newValue) => await RefreshDocuments();
-    async partial void OnSelectedDateChanged(DateTime oldValue, DateTime newValue) => await RefreshDocuments();
+    async partial void OnSelectedWarehouseChanged(Location? oldValue, Location? newValue)
+    {
+        try { await RefreshDocuments(); } catch (Exception) { }
+    }
+
+    async partial void OnSelectedDateChanged(DateTime oldValue, DateTime newValue)
+    {
+        try { await RefreshDocuments(); } catch (Exception) { }
+    }
 }

@@ -29,6 +29,7 @@ public partial class ReprintLabelsViewModel : ObservableObject
     private readonly DocumentType _documentType;
     private readonly string _printer;
     private readonly string _reportFile;
+    private int _refreshCount;
 
     public ReprintLabelsViewModel(
         DocumentType documentType,
@@ -56,6 +57,10 @@ public partial class ReprintLabelsViewModel : ObservableObject
 
     public async Task RefreshHandlingUnits()
     {
+        // Each refresh is counted; only the latest one fills the list, so overlapping refreshes
+        // neither append twice nor show an earlier selection.
+        var refresh = ++_refreshCount;
+        HandlingUnits.Clear();
         List<KeyValuePair<DocumentModel, HandlingUnit>> handlingUnitPairs = [];
 
         // Warehouse, its Id and the document type Id must be non-null; otherwise the
@@ -69,6 +74,7 @@ public partial class ReprintLabelsViewModel : ObservableObject
 
         // DocumentIncludes is passed so the handling units are loaded for DocumentModel to expose.
         var documents = await _documentService.GetAllAsync(null, filter, DocumentUtil.DocumentIncludes);
+        if (refresh != _refreshCount) return;
         foreach (var document in documents)
         {
             var documentModel = new DocumentModel(document);
@@ -81,10 +87,6 @@ public partial class ReprintLabelsViewModel : ObservableObject
         // Sorted by the document's barcode, not the unit's, descending; units of one document stay
         // adjacent, e.g. barcodes B then A.
         handlingUnitPairs = [.. handlingUnitPairs.OrderByDescending(x => x.Key.Barcode)];
-
-        // Cleared after the await, right before refilling, so a refresh that overlaps another
-        // replaces the list instead of appending to it.
-        HandlingUnits.Clear();
         foreach (var handlingUnitPair in handlingUnitPairs)
             HandlingUnits.Add(handlingUnitPair);
     }
@@ -106,8 +108,16 @@ public partial class ReprintLabelsViewModel : ObservableObject
     private bool CanPrint() => SelectedHandlingUnit != null;
 
     /// <summary>
-    /// Each change starts a refresh without cancelling earlier ones.
+    /// Each change starts a refresh that replaces earlier ones. A failed one leaves the list empty:
+    /// its exception must not escape these async void handlers.
     /// </summary>
-    async partial void OnSelectedWarehouseChanged(Location? oldValue, Location? newValue) => await RefreshHandlingUnits();
-    async partial void OnSelectedDateChanged(DateTime oldValue, DateTime newValue) => await RefreshHandlingUnits();
+    async partial void OnSelectedWarehouseChanged(Location? oldValue, Location? newValue)
+    {
+        try { await RefreshHandlingUnits(); } catch (Exception) { }
+    }
+
+    async partial void OnSelectedDateChanged(DateTime oldValue, DateTime newValue)
+    {
+        try { await RefreshHandlingUnits(); } catch (Exception) { }
+    }
 }

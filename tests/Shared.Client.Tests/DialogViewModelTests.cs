@@ -26,7 +26,7 @@ public class DialogViewModelTests
     public Task ReprintDocument_ListsTheDocumentsOfTheWarehouseAndDate_AndPrintsTheSelectedOne() => Ui.Run(async () =>
     {
         var viewModel = new ReprintDocumentViewModel(await GoodsReceipt(), "documents", "Document", Warehouses, Warehouses[0]);
-        await Cleared(viewModel.Documents, 2);
+        await Cleared(viewModel.Documents, 1);
 
         viewModel.SelectedDate = DataDate;
         await Cleared(viewModel.Documents, 1);
@@ -43,6 +43,7 @@ public class DialogViewModelTests
         viewModel.SelectedDate = DataDate.AddDays(1);
         await Cleared(viewModel.Documents, 1);
         Assert.Empty(viewModel.Documents);
+        viewModel.SelectedWarehouse = null;
 
         bool? closed = null;
         viewModel.RequestClose += confirmed => closed = confirmed;
@@ -54,13 +55,12 @@ public class DialogViewModelTests
     public Task ReprintLabels_ListsEachHandlingUnitOnce_AndPrintsEveryUnitOfTheSelectedDocument() => Ui.Run(async () =>
     {
         var viewModel = new ReprintLabelsViewModel(await GoodsReceipt(), "pallets", "PalletLabels", Warehouses, Warehouses[0]);
-        await Cleared(viewModel.HandlingUnits, 2);
 
-        // Two overlapping refreshes on the data's date, as the constructor starts on today's.
-        var refreshed = Cleared(viewModel.HandlingUnits, 2);
+        // Overlapping refreshes, the date change's among them: only the latest fills the list.
         viewModel.SelectedDate = DataDate;
-        _ = viewModel.RefreshHandlingUnits();
-        await refreshed;
+        var overlapped = viewModel.RefreshHandlingUnits();
+        await viewModel.RefreshHandlingUnits();
+        await overlapped;
         Assert.Equal(["GR-02 PAL-03", "GR-01 PAL-01", "GR-01 PAL-02"],
             viewModel.HandlingUnits.Select(p => $"{p.Key.Barcode} {p.Value.HandlingUnitIdentifier}"));
 
@@ -69,6 +69,9 @@ public class DialogViewModelTests
         var spool = _fixture.SpoolOf("pallets");
         Assert.Equal(["PalletLabels x1", "[PalletLabels]"], [spool[0], spool[5]]);
         Assert.Equal(["PAL-01", "PAL-02"], spool[6..].Select(l => JsonSerializer.Deserialize<HandlingUnit>(l)!.HandlingUnitIdentifier));
+
+        viewModel.SelectedWarehouse = null;
+        Assert.Empty(viewModel.HandlingUnits);
     });
 
     [Fact]
