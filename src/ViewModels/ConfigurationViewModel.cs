@@ -50,7 +50,7 @@ public partial class ConfigurationViewModel : ObservableObject
         Port = settings.ApiPort;
         // A stored terminal id that is not a valid Guid leaves no terminal selected instead of
         // throwing.
-        SelectedTerminalId = Guid.TryParse(settings.TerminalId, out var terminalId) ? terminalId : (Guid?)null;
+        SelectedTerminalId = Guid.TryParse(settings.TerminalId, out var terminalId) ? terminalId : null;
     }
 
     [RelayCommand(CanExecute = nameof(CanTestConnection))]
